@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -97,6 +98,23 @@ namespace InstallVerification.Tests
             form.Invoke((Action)(() => ((Button)form.Controls[name]).PerformClick()));
         }
 
+        // Mono's Windows Forms serves one message loop thread a process well, so every start runs
+        // on this one.
+        private static readonly BlockingCollection<Action> ui = UiThread();
+
+        private static BlockingCollection<Action> UiThread()
+        {
+            BlockingCollection<Action> actions = new BlockingCollection<Action>();
+            Thread thread = new Thread(() =>
+            {
+                foreach (Action action in actions.GetConsumingEnumerable())
+                    action();
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return actions;
+        }
+
         /// <summary>
         /// Starts the program with args as a user does, closes "Test Complete", presses Next, hands
         /// the form to check, presses Close or Continue and returns the exit code.
@@ -104,15 +122,19 @@ namespace InstallVerification.Tests
         public static int Start(string[] args, Action<MainForm> check)
         {
             int exitCode = -1;
-            Thread main = new Thread(() => exitCode = (int)typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { args }));
-            main.Start();
+            ManualResetEvent ended = new ManualResetEvent(false);
+            ui.Add(() =>
+            {
+                exitCode = (int)typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { args });
+                ended.Set();
+            });
             MainForm form = WaitFor<MainForm>(f => true);
             Form message = WaitFor<Form>(f => !(f is MainForm));
             message.Invoke((Action)message.Close);
             Click(form, "buttonNext");
             check(form);
             Click(form, "buttonNext");
-            Assert.True(main.Join(30000));
+            Assert.True(ended.WaitOne(30000));
             return exitCode;
         }
     }

@@ -29,6 +29,21 @@ namespace InstallVerification.Tests
         }
 
         [Fact]
+        public void APassShowsTheInfoItemsAndTheHardwareSection()
+        {
+            string dir = Harness.NewFolder();
+            File.WriteAllText("tc.json", Harness.Json("EXTERNALTESTPROGRAM", new { Name = "Passes", Mandatory = true, ProgramPath = "/bin/true" }));
+            string result = null;
+
+            int exitCode = Harness.Start(new[] { "tc.json", dir }, form => result = Harness.Text(form, "textBoxResult"));
+
+            Assert.Equal(0, exitCode);
+            Assert.Contains("No issue found.", result);
+            Assert.Contains("Windows User Name : ", result);
+            Assert.Matches(@"\[H/W Information\]\s+CPU : \S.*\s+RAM : [1-9]\d*MB\s+HDD \(/\) : [\d.]+GB available.", result);
+        }
+
+        [Fact]
         public void MissingConfigPropertiesGivesItsFailItemAndRunsNoSuite()
         {
             Harness.NewFolder(null);

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
 using Xunit;
@@ -27,6 +28,25 @@ namespace InstallVerification.Tests
             Assert.Contains("[FAIL] Registry Not Found : Missing", log.Lines);
             Assert.Equal(new[] { "[FAIL] Registry Check : Registry Not Found : " + Harness.RegKey + "\\Edition\r\n<To Do>\r\n" }, v.FailList);
             Assert.False(v.TotalResult);
+        }
+
+        [Fact]
+        public void ServiceStatusSuiteComparesTheStatusWithTheExpectedOne()
+        {
+            Harness.NewFolder();
+            LogLines log = new LogLines();
+            Vertification v;
+
+            using (Process service = Process.Start("sleep", "60"))
+            {
+                v = Harness.Run(Harness.Json("SERVICESTATUS",
+                    new { Name = "Runs", Mandatory = true, ServiceName = "sleep", ExpectedResult = "running" },
+                    new { Name = "Stopped", Mandatory = true, ServiceName = "iv-no-such-service", ExpectedResult = "Running", FailComment = "Start it." }), log);
+                service.Kill();
+            }
+
+            Assert.Contains("[PASS] Service Name = sleep, Expected Result = running, Current Status = Running", log.Lines);
+            Assert.Equal(new[] { "[FAIL] Service Status Check : Service Name is iv-no-such-service. Current status is Stopped. Expected status is Running\r\n<To Do>\r\nStart it." }, v.FailList);
         }
 
         [Fact]
