@@ -171,6 +171,12 @@ namespace InstallVerification
                         Utils.WriteLine("=================================================================");
                         TcNativeTest(testCaseSuite.TestCases);
                         break;
+                    case "SERVERXML":
+                        Utils.WriteLine("=================================================================");
+                        Utils.WriteLine(" Server XML Check : " + testCaseSuite.TestName);
+                        Utils.WriteLine("=================================================================");
+                        ServerXMLTest(testCaseSuite.TestCases);
+                        break;
                     case "EXTERNALTESTPROGRAM":
                         Utils.WriteLine("=================================================================");
                         Utils.WriteLine(" External Test Program");
@@ -264,6 +270,14 @@ namespace InstallVerification
                             break;
                         case 1:
                             Utils.WriteLine("[FAIL] Test Fail.");
+                            // A failed firmware check shows its instructions before the run goes on.
+                            if ("Database Firmware Check".Equals(testCase.Name))
+                            {
+                                using (DBValidationForm form = new DBValidationForm(line, "MagicInfo Setup"))
+                                {
+                                    form.ShowDialog();
+                                }
+                            }
                             break;
                         case 2:
                             Utils.WriteLine("[FAIL] Program Error.");

@@ -115,6 +115,23 @@ namespace InstallVerification.Tests
             return actions;
         }
 
+        public static ManualResetEvent OnUiThread(Action action)
+        {
+            ManualResetEvent ended = new ManualResetEvent(false);
+            ui.Add(() =>
+            {
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    ended.Set();
+                }
+            });
+            return ended;
+        }
+
         /// <summary>
         /// Starts the program with args as a user does, closes "Test Complete", presses Next, hands
         /// the form to check, presses Close or Continue and returns the exit code.
@@ -122,12 +139,7 @@ namespace InstallVerification.Tests
         public static int Start(string[] args, Action<MainForm> check)
         {
             int exitCode = -1;
-            ManualResetEvent ended = new ManualResetEvent(false);
-            ui.Add(() =>
-            {
-                exitCode = (int)typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { args });
-                ended.Set();
-            });
+            ManualResetEvent ended = OnUiThread(() => exitCode = (int)typeof(MainForm).Assembly.EntryPoint.Invoke(null, new object[] { args }));
             MainForm form = WaitFor<MainForm>(f => true);
             Form message = WaitFor<Form>(f => !(f is MainForm));
             message.Invoke((Action)message.Close);
