@@ -45,8 +45,8 @@ namespace InstallVerification
         private BackgroundWorker worker;
 
         private string[] args;
-        private string[] failList;
-        private string[] infoList;
+        private string[] failList = new string[0];
+        private string[] infoList = new string[0];
         private bool bCancel;
         private bool bContinue;
 
@@ -105,15 +105,15 @@ namespace InstallVerification
             else
             {
                 ExitCode = 3;
+                return;
             }
             
             
-            // This runs outside the try, so a failed read ends DoWork with e.Error instead of exit
-            // code 2.
-            Vertification v = new Vertification(File.ReadAllText(jsonData), path, this.DbUserName, this.DbPassword, this.PatchServerUpgrade);
+            Vertification v = null;
 
             try
             {
+                v = new Vertification(File.ReadAllText(jsonData), path, this.DbUserName, this.DbPassword, this.PatchServerUpgrade);
                 v.Run();
 
                 Utils.WriteLine("=================================================================");
@@ -143,8 +143,11 @@ namespace InstallVerification
             }
 
             // 오류 리스트 받아옴
-            this.failList = v.FailList;
-            this.infoList = v.InfoList;
+            if (v != null)
+            {
+                this.failList = v.FailList;
+                this.infoList = v.InfoList;
+            }
         }
         
         /// <summary>

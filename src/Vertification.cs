@@ -192,10 +192,7 @@ namespace InstallVerification
                             TestCase.TestCaseExternalTestProgram testCase = testCaseSuite.TestCases[i] as TestCase.TestCaseExternalTestProgram;
                             if (testCase != null)
                             {                      
-                                // This is a substring test on the literal, not an equality test,
-                                // so any name contained in "Database Firmware Check" takes the -fc
-                                // branch. An empty name would match too.
-                                if ("Database Firmware Check".Contains(testCase.Name))
+                                if ("Database Firmware Check".Equals(testCase.Name))
                                 {
                                     // The arguments built from the credentials overwrite any
                                     // arguments supplied by the JSON for this suite.
@@ -244,8 +241,7 @@ namespace InstallVerification
                 try
                 {
                     TestCase.TestCaseExternalTestProgram testCase = testCaseBase as TestCase.TestCaseExternalTestProgram;
-                    // The firmware check runs only for a patch server upgrade. Here the match uses
-                    // exact equality, unlike the substring test in Run.
+                    // The firmware check runs only for a patch server upgrade.
                     if (!patchServerUpgrade && "Database Firmware Check".Equals(testCaseBase.Name))
                     {
                         continue;
@@ -460,17 +456,13 @@ namespace InstallVerification
                             {
                                 if (file.Contains(".exe"))
                                 {
-                                    // The name here still includes the directory from GetFiles, so
-                                    // it starts with "tomcat" only when the bin path itself does.
-                                    string program = file.Remove(file.LastIndexOf(".exe"));
+                                    string program = Path.GetFileName(file.Remove(file.LastIndexOf(".exe")));
                                     if (program.IndexOf("tomcat") == 0)
                                     {
-                                        if (program.Length > 7)
+                                        if (program.Length > 6)
                                         {
-                                            // Remove(6) keeps the first six characters, the
-                                            // "tomcat" prefix, so int.Parse throws and the empty
-                                            // catch swallows it.
-                                            string tomcat = program.Remove(6);
+                                            // The version is what follows "tomcat".
+                                            string tomcat = program.Substring(6);
                                             try
                                             {
                                                 tomcatVersion = int.Parse(tomcat);
@@ -510,12 +502,12 @@ namespace InstallVerification
                             {
                                 if (file.Contains(".exe"))
                                 {
-                                    string program = file.Remove(file.LastIndexOf(".exe"));
+                                    string program = Path.GetFileName(file.Remove(file.LastIndexOf(".exe")));
                                     if (program.IndexOf("tomcat") == 0)
                                     {
-                                        if (program.Length > 7)
+                                        if (program.Length > 6)
                                         {
-                                            string tomcat = program.Remove(6);
+                                            string tomcat = program.Substring(6);
                                             try
                                             {
                                                 tomcatVersion = int.Parse(tomcat);
@@ -752,10 +744,9 @@ namespace InstallVerification
                 }
                 else if (testCase2.ExpectedResult.Equals("$ConfigVersion"))
                 {
-                    // This reads the dictionary indexer, so a missing key throws, and nothing in
-                    // this loop catches it. Only a key stored with a null value reaches the else
-                    // branch.
-                    String configVersion = properties["wsrm.premiumVersion"];
+                    // A missing key leaves configVersion null and takes the else branch.
+                    String configVersion;
+                    properties.TryGetValue("wsrm.premiumVersion", out configVersion);
                     if (configVersion != null)
                     {
                         // Keeps the text after the last hyphen. For example, "x-2.0.1" gives
