@@ -1,5 +1,8 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Microsoft.Win32;
 using Xunit;
 
@@ -153,6 +156,34 @@ namespace InstallVerification.Tests
             Assert.Contains(v.InfoList, i => i.StartsWith("Database  : PostgreSQL 1"));
             Assert.True(v.TotalResult);
             Assert.Contains("[FAIL] DB Connect Check", badLog.Lines);
+            Assert.StartsWith("[FAIL] Database Connect Check : DB Connect failed.", Assert.Single(bad.FailList));
+        }
+
+        [Fact]
+        public void DatabaseSuiteConnectsToSqlServer()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Harness.NewFolder("wsrm.premiumVersion=9.0\nwsrm.url=jdbc:sqlserver://localhost:" + port + ";databaseName=iv\n");
+            Registry.SetValue(DatabaseFlagKey, "bComplete", "1");
+            LogLines log = new LogLines();
+            LogLines badLog = new LogLines();
+            Vertification v, bad;
+
+            using (Process server = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(SqlServerStub.Program).Assembly.Location + "\" " + port + " sa Secret;1") { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                server.StandardOutput.ReadLine();
+                v = Harness.Run(Harness.Json("DATABASE"), log, "sa", "Secret;1");
+                bad = Harness.Run(Harness.Json("DATABASE"), badLog, "sa", "wrong");
+                server.Kill();
+            }
+
+            Assert.Contains("[PASS] DB Connect Test", log.Lines);
+            Assert.Equal(new[] { "Database :  : MSSQL" }, v.InfoList.Skip(1));
+            Assert.Contains("[FAIL] DB Connect Check", badLog.Lines);
+            Assert.Contains(badLog.Lines, l => l.StartsWith("Login failed for user 'sa'."));
             Assert.StartsWith("[FAIL] Database Connect Check : DB Connect failed.", Assert.Single(bad.FailList));
         }
 
