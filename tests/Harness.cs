@@ -143,7 +143,12 @@ namespace InstallVerification.Tests
             MainForm form = WaitFor<MainForm>(f => true);
             Form message = WaitFor<Form>(f => !(f is MainForm));
             message.Invoke((Action)message.Close);
-            Click(form, "buttonNext");
+            // Next takes no click until the message box's modal loop has ended.
+            for (int i = 0; i < 600 && !(bool)form.Invoke((Func<bool>)(() => form.Controls["textBoxResult"].Visible)); i++)
+            {
+                Click(form, "buttonNext");
+                Thread.Sleep(100);
+            }
             check(form);
             Click(form, "buttonNext");
             Assert.True(ended.WaitOne(30000));
