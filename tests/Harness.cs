@@ -98,8 +98,8 @@ namespace InstallVerification.Tests
             form.Invoke((Action)(() => ((Button)form.Controls[name]).PerformClick()));
         }
 
-        // Mono's Windows Forms serves one message loop thread a process well, so every start runs
-        // on this one.
+        // Under Mono a message loop on a second thread gets no BackgroundWorker completions, so every
+        // window of the tests runs on this one thread.
         private static readonly BlockingCollection<Action> ui = UiThread();
 
         private static BlockingCollection<Action> UiThread()
@@ -124,10 +124,11 @@ namespace InstallVerification.Tests
                 {
                     action();
                 }
-                finally
+                catch (Exception e)
                 {
-                    ended.Set();
+                    Console.WriteLine(e);
                 }
+                ended.Set();
             });
             return ended;
         }
