@@ -24,9 +24,6 @@ namespace InstallVerification
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            if (reader.TokenType == JsonToken.Null)
-                return null;
-
             JObject jsonObject = JObject.Load(reader);
             T target = Create(objectType, jsonObject);
             serializer.Populate(jsonObject.CreateReader(), target);

@@ -94,7 +94,7 @@ namespace InstallVerification
         /// </summary>
         public static IDatabase GetDatabaseTest(string url, string id, string password)
         {
-            Match match = Regex.Match(url ?? "", @"^jdbc:postgresql://([^:/]+)(?::(\d+))?/([^?;]+)");
+            Match match = Regex.Match(url, @"^jdbc:postgresql://([^:/]+)(?::(\d+))?/([^?;]+)");
             if (match.Success)
             {
                 NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder();
@@ -110,7 +110,7 @@ namespace InstallVerification
                 return database;
             }
 
-            match = Regex.Match(url ?? "", @"^jdbc:sqlserver://([^:;/]+)(?::(\d+))?(?:.*;databaseName=([^;]*))?", RegexOptions.IgnoreCase);
+            match = Regex.Match(url, @"^jdbc:sqlserver://([^:;/]+)(?::(\d+))?(?:.*;databaseName=([^;]*))?", RegexOptions.IgnoreCase);
             if (match.Success)
             {
                 SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
