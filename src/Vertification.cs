@@ -752,7 +752,7 @@ namespace InstallVerification
                         // Keeps the text after the last hyphen. For example, "x-2.0.1" gives
                         // "2.0.1", and a value with no hyphen is kept whole.
                         configVersion = configVersion.Substring(configVersion.LastIndexOf('-') + 1);
-                        if (result.Equals(configVersion))
+                        if (configVersion.Equals(result))
                         {
                             Utils.WriteLine("[PASS] Check MagicInfo Version");
 

@@ -24,11 +24,13 @@ namespace InstallVerification.Tests
                 new { Name = "Version", RegKey = Harness.RegKey, RegName = "Version", ExpectedResult = "$ConfigVersion" },
                 new { Name = "Edition", RegKey = Harness.RegKey, RegName = "Edition", ExpectedResult = "Standard|Premium", ExpectedResultSplitChar = "|" },
                 new { Name = "Exact", Mandatory = true, RegKey = Harness.RegKey, RegName = "Edition", ExpectedResult = "Standard" },
-                new { Name = "Optional", RegKey = Harness.RegKey, RegName = "Missing", ExpectedResult = "" }), log);
+                new { Name = "Optional", RegKey = Harness.RegKey, RegName = "Missing", ExpectedResult = "" },
+                new { Name = "Unset", RegKey = Harness.RegKey, RegName = "Missing", ExpectedResult = "$ConfigVersion" }), log);
 
             Assert.Contains("Version : 9.0.1", v.InfoList);
             Assert.Contains("Edition : Premium", v.InfoList);
             Assert.Contains("[FAIL] Registry Not Found : Missing", log.Lines);
+            Assert.Contains("[FAIL] Check MagicInfo Version. Registry = , config.properties = 9.0.1", log.Lines);
             Assert.Equal(new[] { "[FAIL] Registry Check : Registry Not Found : " + Harness.RegKey + "\\Edition\r\n<To Do>\r\n" }, v.FailList);
             Assert.False(v.TotalResult);
         }
