@@ -787,7 +787,7 @@ namespace InstallVerification
                         totalResult = false;
                     }
                 }
-                else if (!String.IsNullOrEmpty(testCase2.ExpectedResultSplitChar))
+                else if (!String.IsNullOrEmpty(testCase2.ExpectedResultSplitChar) && testCase2.ExpectedResult.Contains(testCase2.ExpectedResultSplitChar))
                 {
                     if (testCase2.ExpectedResult.Contains(testCase2.ExpectedResultSplitChar))
                     {
