@@ -347,7 +347,8 @@ namespace InstallVerification
         /// <summary>
         /// Passes only when both a Service Connector whose XML exactly equals ConnectorContent and
         /// mentions 7001, and a Host Context mentioning MagicInfoLayoutEditor, are found. The two
-        /// flags persist across test cases, and this method writes no failure entry.
+        /// flags persist across test cases, and this method writes no failure entry. A mandatory
+        /// case whose file can't be read fails the total result.
         /// </summary>
         private void ServerXMLTest(TestCase.TestCaseBase[] testCases)
         {
@@ -418,6 +419,10 @@ namespace InstallVerification
                 {
                     Utils.WriteLine(e.Message);
                     Utils.WriteLine("[FAIL] Can't get Server.xml from tomcat\\conf");
+                    if (test.Mandatory)
+                    {
+                        totalResult = false;
+                    }
                 }
             }
         }

@@ -16,13 +16,14 @@ namespace InstallVerification.Tests
                 "<Engine><Host><Context path=\"/MagicInfoLayoutEditor\" /></Host></Engine></Service></Server>");
             LogLines log = new LogLines();
 
-            Harness.Run(Harness.Json("SERVERXML",
+            Vertification v = Harness.Run(Harness.Json("SERVERXML",
                 new { Name = "Found", RegKey = Harness.RegKey, RegName = "TomcatPath", ServerXMLFilePath = "/server.xml", ConnectorContent = connector },
-                new { Name = "Missing", RegKey = Harness.RegKey, RegName = "TomcatPath", ServerXMLFilePath = "/none.xml", ConnectorContent = connector }), log);
+                new { Name = "Missing", Mandatory = true, RegKey = Harness.RegKey, RegName = "TomcatPath", ServerXMLFilePath = "/none.xml", ConnectorContent = connector }), log);
 
             Assert.Contains(" Server XML Check : SERVERXML", log.Lines);
             Assert.Contains("[PASS] ServerXML Test", log.Lines);
             Assert.Contains("[FAIL] Can't get Server.xml from tomcat\\conf", log.Lines);
+            Assert.False(v.TotalResult);
         }
 
         [Fact]
