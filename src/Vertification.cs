@@ -290,6 +290,7 @@ namespace InstallVerification
                         failList.Add(new FailItem("Database Validation", "Test Failed. Name: " + testCase.Name, testCase.FailComment));
                         totalResult = false;
                     }
+                    process.Dispose();
                     Utils.WriteLine();
                 } catch (Exception e)
                 {
