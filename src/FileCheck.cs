@@ -14,6 +14,7 @@ namespace InstallVerification
         {
             var writeAllow = false;
             var writeDeny = false;
+            var currentUser = WindowsIdentity.GetCurrent();
             var accessControlList = Directory.GetAccessControl(path);
             if (accessControlList == null)
                 return false;
@@ -24,6 +25,10 @@ namespace InstallVerification
 
             foreach (FileSystemAccessRule rule in accessRules)
             {
+                // Only rules for the current user or one of its groups apply.
+                if (!rule.IdentityReference.Equals(currentUser.User) && !currentUser.Groups.Contains(rule.IdentityReference))
+                    continue;
+
                 // A rule counts only if it covers every Write bit.
                 if ((FileSystemRights.Write & rule.FileSystemRights) != FileSystemRights.Write)
                     continue;
