@@ -724,31 +724,31 @@ namespace InstallVerification
         }
         private void RegistryTest(TestCase.TestCaseBase[] testCases)
         {
-            foreach (TestCase.TestCaseBase testCase in testCases)
+            foreach (TestCase.TestCaseBase test in testCases)
             {
-                TestCase.TestCaseRegistry testCase2 = testCase as TestCase.TestCaseRegistry;
-                string result = RegistryCheck.GetValue(testCase2.RegKey, testCase2.RegName);
+                TestCase.TestCaseRegistry testCase = test as TestCase.TestCaseRegistry;
+                string result = RegistryCheck.GetValue(testCase.RegKey, testCase.RegName);
                 // An empty ExpectedResult only requires the value to exist. "$ConfigVersion"
                 // compares the value against config.properties, and otherwise the value must match
                 // exactly or be one of a list.
-                if (String.IsNullOrEmpty(testCase2.ExpectedResult))
+                if (String.IsNullOrEmpty(testCase.ExpectedResult))
                 {
                     if (String.IsNullOrEmpty(result))
                     {
-                        Utils.WriteLine("[FAIL] Registry Not Found : " + testCase2.RegName);
-                        if (testCase2.Mandatory)
+                        Utils.WriteLine("[FAIL] Registry Not Found : " + testCase.RegName);
+                        if (testCase.Mandatory)
                         {
-                            failList.Add(new FailItem("Registry Check", String.Format("Registry Not Found : {0}\\{1}", testCase2.RegKey, testCase2.RegName), testCase2.FailComment));
+                            failList.Add(new FailItem("Registry Check", String.Format("Registry Not Found : {0}\\{1}", testCase.RegKey, testCase.RegName), testCase.FailComment));
                             totalResult = false;
                         }
                     }
                     else
                     {
-                        Utils.WriteLine("[PASS] Name : {0}, Expected Result : Not Null, Current Value : {1}", testCase2.Name, result);
-                        infoList.Add(new InfoItem(testCase2.Name, result));
+                        Utils.WriteLine("[PASS] Name : {0}, Expected Result : Not Null, Current Value : {1}", testCase.Name, result);
+                        infoList.Add(new InfoItem(testCase.Name, result));
                     }                    
                 }
-                else if (testCase2.ExpectedResult.Equals("$ConfigVersion"))
+                else if (testCase.ExpectedResult.Equals("$ConfigVersion"))
                 {
                     // A missing key leaves configVersion null and takes the else branch.
                     String configVersion;
@@ -762,14 +762,14 @@ namespace InstallVerification
                         {
                             Utils.WriteLine("[PASS] Check MagicInfo Version");
 
-                            infoList.Add(new InfoItem(testCase2.Name, result));
+                            infoList.Add(new InfoItem(testCase.Name, result));
                         }
                         else
                         {
                             Utils.WriteLine("[FAIL] Check MagicInfo Version. Registry = {0}, config.properties = {1}", result, configVersion);
-                            if (testCase2.Mandatory)
+                            if (testCase.Mandatory)
                             {
-                                failList.Add(new FailItem(testCase2.Name, String.Format("Registry = {0}, config.properties = {1}", result, configVersion), testCase2.FailComment));
+                                failList.Add(new FailItem(testCase.Name, String.Format("Registry = {0}, config.properties = {1}", result, configVersion), testCase.FailComment));
                                 totalResult = false;
                             }
                         }
@@ -777,7 +777,7 @@ namespace InstallVerification
                     else
                     {
                         Utils.WriteLine("[FAIL] Check MagicInfo Version. Registry = {0}, no data in config.properties ", result);
-                        if (testCase2.Mandatory)
+                        if (testCase.Mandatory)
                         {
                             failList.Add(String.Format("[FAIL] Check MagicInfo Version. Registry = {0}, no data in config.properties ", result));
                             totalResult = false;
@@ -786,18 +786,18 @@ namespace InstallVerification
                 }
                 else if (String.IsNullOrEmpty(result))
                 {
-                    Utils.WriteLine("[FAIL] Registry Not Found : " + testCase2.RegName);
-                    if (testCase2.Mandatory)
+                    Utils.WriteLine("[FAIL] Registry Not Found : " + testCase.RegName);
+                    if (testCase.Mandatory)
                     {
-                        failList.Add(String.Format("[FAIL] Registry Not Found : " + testCase2.RegName));
+                        failList.Add(String.Format("[FAIL] Registry Not Found : " + testCase.RegName));
                         totalResult = false;
                     }
                 }
-                else if (!String.IsNullOrEmpty(testCase2.ExpectedResultSplitChar) && testCase2.ExpectedResult.Contains(testCase2.ExpectedResultSplitChar))
+                else if (!String.IsNullOrEmpty(testCase.ExpectedResultSplitChar) && testCase.ExpectedResult.Contains(testCase.ExpectedResultSplitChar))
                 {
-                    if (testCase2.ExpectedResult.Contains(testCase2.ExpectedResultSplitChar))
+                    if (testCase.ExpectedResult.Contains(testCase.ExpectedResultSplitChar))
                     {
-                        string[] targetResult = testCase2.ExpectedResult.Split(new string[] { testCase2.ExpectedResultSplitChar }, StringSplitOptions.None);
+                        string[] targetResult = testCase.ExpectedResult.Split(new string[] { testCase.ExpectedResultSplitChar }, StringSplitOptions.None);
                         bool isSame = false;
                         foreach (string t in targetResult)
                         {
@@ -809,32 +809,32 @@ namespace InstallVerification
                         }
                         if (isSame)
                         {
-                            Utils.WriteLine("[PASS] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase2.Name, testCase2.ExpectedResult, result);
-                            infoList.Add(new InfoItem(testCase2.Name, result));
+                            Utils.WriteLine("[PASS] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase.Name, testCase.ExpectedResult, result);
+                            infoList.Add(new InfoItem(testCase.Name, result));
                         }
                         else
                         {
-                            Utils.WriteLine("[FAIL] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase2.Name, testCase2.ExpectedResult, result);
-                            if (testCase2.Mandatory)
+                            Utils.WriteLine("[FAIL] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase.Name, testCase.ExpectedResult, result);
+                            if (testCase.Mandatory)
                             {
                                 failList.Add(new FailItem("Registry Check",
-                                    String.Format("{0}\\{1}\r\n  Current Value = {2}, Expected Value = {3}", testCase2.RegKey, testCase2.RegName, result, testCase2.ExpectedResult), testCase2.FailComment));
+                                    String.Format("{0}\\{1}\r\n  Current Value = {2}, Expected Value = {3}", testCase.RegKey, testCase.RegName, result, testCase.ExpectedResult), testCase.FailComment));
                                 totalResult = false;
                             }
                         }
                     }
                 }
-                else if (result.Equals(testCase2.ExpectedResult))
+                else if (result.Equals(testCase.ExpectedResult))
                 {
-                    Utils.WriteLine("[PASS] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase2.Name, testCase2.ExpectedResult, result);
-                    infoList.Add(new InfoItem(testCase2.Name, result));
+                    Utils.WriteLine("[PASS] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase.Name, testCase.ExpectedResult, result);
+                    infoList.Add(new InfoItem(testCase.Name, result));
                 }
                 else
                 {
-                    Utils.WriteLine("[FAIL] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase2.Name, testCase2.ExpectedResult, result);
-                    if (testCase2.Mandatory)
+                    Utils.WriteLine("[FAIL] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase.Name, testCase.ExpectedResult, result);
+                    if (testCase.Mandatory)
                     {
-                        failList.Add(new FailItem("Registry Check", String.Format("Registry Not Found : {0}\\{1}", testCase2.RegKey, testCase2.RegName), testCase2.FailComment));
+                        failList.Add(new FailItem("Registry Check", String.Format("Registry Not Found : {0}\\{1}", testCase.RegKey, testCase.RegName), testCase.FailComment));
                         totalResult = false;
                     }
                 }
