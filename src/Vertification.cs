@@ -196,16 +196,12 @@ namespace InstallVerification
                                 {
                                     // The arguments built from the credentials overwrite any
                                     // arguments supplied by the JSON for this suite.
-                                    testCase.Arguments =  String.Format("-fc {0} {1}", QuoteArgument(dbUserName), QuoteArgument(dbPassword)); ;
+                                    testCase.Arguments = String.Format("-fc {0} {1}", QuoteArgument(dbUserName), QuoteArgument(dbPassword));
                                 }
                                 else
                                 {
-                                    testCase.Arguments = String.Format("-c {0} {1}", QuoteArgument(dbUserName), QuoteArgument(dbPassword)); ;
+                                    testCase.Arguments = String.Format("-c {0} {1}", QuoteArgument(dbUserName), QuoteArgument(dbPassword));
                                 }
-                                // The cast is a reference to the same object, so this store leaves
-                                // the array unchanged. The arguments were already set on the
-                                // object itself.
-                                testCaseSuite.TestCases[i] = testCase;
                             }
                         }
 
@@ -256,9 +252,9 @@ namespace InstallVerification
 
                     // Output is read to the end before WaitForExit, so a child that fills the
                     // stdout pipe cannot block both processes.
-                    string line = process.StandardOutput.ReadToEnd();
+                    string output = process.StandardOutput.ReadToEnd();
                     process.WaitForExit();
-                    Utils.WriteLine(line);
+                    Utils.WriteLine(output);
                     switch (process.ExitCode)
                     {
                         case 0:
@@ -269,7 +265,7 @@ namespace InstallVerification
                             // A failed firmware check shows its instructions before the run goes on.
                             if ("Database Firmware Check".Equals(testCase.Name))
                             {
-                                using (DBValidationForm form = new DBValidationForm(line, "MagicInfo Setup"))
+                                using (DBValidationForm form = new DBValidationForm(output, "MagicInfo Setup"))
                                 {
                                     form.ShowDialog();
                                 }
@@ -310,10 +306,9 @@ namespace InstallVerification
                 try
                 {
                     TestCase.TestCaseTcNative testCase = testCaseBase as TestCase.TestCaseTcNative;
-                    string path = null;
                     // A null registry value concatenates as an empty string, so the file paths
                     // below become relative to the current directory.
-                    path = RegistryCheck.GetValue(testCase.RegKey, testCase.RegName);
+                    string path = RegistryCheck.GetValue(testCase.RegKey, testCase.RegName);
                     string tcNativeBase = path + testCase.FilePathBin;
                     string tcNativeTomcat = path + testCase.FilePathTomcat;
                     // The check compares only the sizes of the two library copies, not their
@@ -360,8 +355,7 @@ namespace InstallVerification
                 try
                 {
                     TestCase.TestCaseServerXML testCase = test as TestCase.TestCaseServerXML;
-                    string path = null;
-                    path = RegistryCheck.GetValue(testCase.RegKey, testCase.RegName);
+                    string path = RegistryCheck.GetValue(testCase.RegKey, testCase.RegName);
                     string filePath = path + testCase.ServerXMLFilePath;
                     XmlDocument xdoc = new XmlDocument();
                     xdoc.Load(filePath);
