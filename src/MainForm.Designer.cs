@@ -32,7 +32,7 @@ namespace InstallVerification
             this.textBoxLog = new System.Windows.Forms.TextBox();
             this.buttonNext = new System.Windows.Forms.Button();
             this.buttonCancel = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelStatus = new System.Windows.Forms.Label();
             this.textBoxResult = new System.Windows.Forms.RichTextBox();
             this.SuspendLayout();
             // 
@@ -67,15 +67,15 @@ namespace InstallVerification
             this.buttonCancel.UseVisualStyleBackColor = true;
             this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
             // 
-            // label1
+            // labelStatus
             // 
-            this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("굴림", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(129)));
-            this.label1.Location = new System.Drawing.Point(12, 15);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(50, 13);
-            this.label1.TabIndex = 4;
-            this.label1.Text = "label1";
+            this.labelStatus.AutoSize = true;
+            this.labelStatus.Font = new System.Drawing.Font("굴림", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(129)));
+            this.labelStatus.Location = new System.Drawing.Point(12, 15);
+            this.labelStatus.Name = "labelStatus";
+            this.labelStatus.Size = new System.Drawing.Size(50, 13);
+            this.labelStatus.TabIndex = 4;
+            this.labelStatus.Text = "label1";
             // 
             // textBoxResult
             // 
@@ -93,7 +93,7 @@ namespace InstallVerification
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(645, 382);
             this.Controls.Add(this.textBoxResult);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelStatus);
             this.Controls.Add(this.buttonCancel);
             this.Controls.Add(this.buttonNext);
             this.Controls.Add(this.textBoxLog);
@@ -115,7 +115,7 @@ namespace InstallVerification
         private System.Windows.Forms.TextBox textBoxLog;
         private System.Windows.Forms.Button buttonNext;
         private System.Windows.Forms.Button buttonCancel;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label labelStatus;
         private System.Windows.Forms.RichTextBox textBoxResult;
     }
 }

@@ -67,7 +67,7 @@ namespace InstallVerification
             this.worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(worker_RunWorkerCompleted);
             
             this.buttonNext.Enabled = false;
-            this.label1.Visible = false;
+            this.labelStatus.Visible = false;
             this.textBoxResult.Visible = false;
         }
 
@@ -253,30 +253,28 @@ namespace InstallVerification
             {
                 string cpuName = "";
                 string ram = "";
-                using (ManagementObjectSearcher myProcessorObject = new ManagementObjectSearcher("select * from Win32_Processor"))
-                using (ManagementObjectSearcher mquery = new ManagementObjectSearcher("select * from Win32_ComputerSystem"))
-                using (ManagementObjectSearcher ram_size = new ManagementObjectSearcher("select * from Win32_PhysicalMemory"))
+                using (ManagementObjectSearcher processorSearcher = new ManagementObjectSearcher("select * from Win32_Processor"))
+                using (ManagementObjectSearcher memorySearcher = new ManagementObjectSearcher("select * from Win32_PhysicalMemory"))
                 {
                     // Only the last processor's name is kept on multi-socket machines.
-                    foreach (ManagementObject obj in myProcessorObject.Get())
+                    foreach (ManagementObject obj in processorSearcher.Get())
                     {
                         cpuName = obj["Name"].ToString();
                     }
 
                     ulong nSize = 0;
                     // Capacity is in bytes and is summed over all modules.
-                    foreach (ManagementObject obj in ram_size.Get())
+                    foreach (ManagementObject obj in memorySearcher.Get())
                         nSize += Convert.ToUInt64(obj.Properties["Capacity"].Value);
 
                     // For example, 8589934592 bytes / 1024 / 1024 = 8192 MB.
-                    ram = ((nSize / 1024 / 1024)).ToString();
+                    ram = (nSize / 1024 / 1024).ToString();
                 }
 
                 // The text length before the append is where the heading starts.
-                int len = textBoxResult.Text.Length;
+                int start = textBoxResult.Text.Length;
                 textBoxResult.AppendText("[H/W Information]\r\n");
 
-                int start = len;
                 int count = "[H/W Information]".Length;
 
                 textBoxResult.Select(start, count);
@@ -326,7 +324,7 @@ namespace InstallVerification
             {
                 textBoxLog.Visible = false;
                 textBoxResult.Visible = true;
-                label1.Visible = true;
+                labelStatus.Visible = true;
 
                 if (ExitCode == 0)
                 {
@@ -334,17 +332,16 @@ namespace InstallVerification
                     // On a pass the user may still back out through Cancel, which asks to confirm.
                     buttonCancel.Enabled = true;
 
-                    label1.ForeColor = System.Drawing.Color.Blue;
-                    label1.Text = "Status Checking Process Pass.\r\nWill continue to update MagicInfo Server. ";
+                    labelStatus.ForeColor = System.Drawing.Color.Blue;
+                    labelStatus.Text = "Status Checking Process Pass.\r\nWill continue to update MagicInfo Server. ";
 
                     textBoxResult.AppendText("No issue found.\r\n\r\n");
 
                     PrintHWInformation();
 
-                    int len = textBoxResult.Text.Length;
+                    int start = textBoxResult.Text.Length;
                     textBoxResult.AppendText("[MagicInfo Information]\r\n");
 
-                    int start = len;
                     // This is the heading's 23 characters plus its line break, which the box holds
                     // as one character.
                     int count = 24;
@@ -369,8 +366,8 @@ namespace InstallVerification
                 {
                     buttonNext.Text = "Close";
 
-                    label1.ForeColor = System.Drawing.Color.Red;
-                    label1.Text = "Status Checking Process shows fail item(s).\r\nThese are mendatory issues which can cause update failure.\r\nPlease take action as guide then restart the update. ";
+                    labelStatus.ForeColor = System.Drawing.Color.Red;
+                    labelStatus.Text = "Status Checking Process shows fail item(s).\r\nThese are mendatory issues which can cause update failure.\r\nPlease take action as guide then restart the update. ";
 
                     PrintHWInformation();
 

@@ -15,7 +15,7 @@ namespace InstallVerification.Tests
             int unreadable = Harness.Start(new[] { dir + "/none.json", dir }, form =>
             {
                 log = Harness.Text(form, "textBoxLog");
-                label = Harness.Text(form, "label1");
+                label = Harness.Text(form, "labelStatus");
             });
             int wrongCount = Harness.Start(new[] { "only-one" }, form => { });
 
