@@ -10,7 +10,7 @@ namespace InstallVerification
     {
         void SetConnectionString(string connectionString);
         bool Connect();
-        bool ExcuteQuery(String query);
+        bool ExecuteQuery(String query);
         void Close();
     }
 }

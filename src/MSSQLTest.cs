@@ -40,7 +40,7 @@ namespace InstallVerification
         /// statement can execute without keeping any change. If Connect was not called or failed,
         /// the error is logged and false is returned.
         /// </summary>
-        public bool ExcuteQuery(string query)
+        public bool ExecuteQuery(string query)
         {
             SqlTransaction transaction = null;
             bool bSuccess = true;

@@ -37,7 +37,7 @@ namespace InstallVerification
         /// <summary>
         /// Runs the query in a transaction that is always rolled back, like MSSQLTest.
         /// </summary>
-        public bool ExcuteQuery(string query)
+        public bool ExecuteQuery(string query)
         {
             NpgsqlTransaction transaction = null;
             bool bSuccess = true;
