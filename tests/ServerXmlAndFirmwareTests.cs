@@ -4,7 +4,7 @@ using Xunit;
 
 namespace InstallVerification.Tests
 {
-    public class JoinTests
+    public class ServerXmlAndFirmwareTests
     {
         [Fact]
         public void ServerXmlSuiteFindsTheConnectorAndTheContext()

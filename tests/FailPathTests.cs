@@ -4,7 +4,7 @@ using Xunit;
 
 namespace InstallVerification.Tests
 {
-    public class SlipTests
+    public class FailPathTests
     {
         [Fact]
         public void AnUnreadableJsonFileOrAWrongArgumentCountEndsOnTheFailScreen()
