@@ -789,32 +789,29 @@ namespace InstallVerification
                 }
                 else if (!String.IsNullOrEmpty(testCase.ExpectedResultSplitChar) && testCase.ExpectedResult.Contains(testCase.ExpectedResultSplitChar))
                 {
-                    if (testCase.ExpectedResult.Contains(testCase.ExpectedResultSplitChar))
+                    string[] targetResult = testCase.ExpectedResult.Split(new string[] { testCase.ExpectedResultSplitChar }, StringSplitOptions.None);
+                    bool isSame = false;
+                    foreach (string t in targetResult)
                     {
-                        string[] targetResult = testCase.ExpectedResult.Split(new string[] { testCase.ExpectedResultSplitChar }, StringSplitOptions.None);
-                        bool isSame = false;
-                        foreach (string t in targetResult)
+                        if (t.Equals(result))
                         {
-                            if (t.Equals(result))
-                            {
-                                isSame = true;
-                                break;
-                            }
+                            isSame = true;
+                            break;
                         }
-                        if (isSame)
+                    }
+                    if (isSame)
+                    {
+                        Utils.WriteLine("[PASS] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase.Name, testCase.ExpectedResult, result);
+                        infoList.Add(new InfoItem(testCase.Name, result));
+                    }
+                    else
+                    {
+                        Utils.WriteLine("[FAIL] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase.Name, testCase.ExpectedResult, result);
+                        if (testCase.Mandatory)
                         {
-                            Utils.WriteLine("[PASS] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase.Name, testCase.ExpectedResult, result);
-                            infoList.Add(new InfoItem(testCase.Name, result));
-                        }
-                        else
-                        {
-                            Utils.WriteLine("[FAIL] Name : {0}, Expected Result : {1}, Current Value : {2}", testCase.Name, testCase.ExpectedResult, result);
-                            if (testCase.Mandatory)
-                            {
-                                failList.Add(new FailItem("Registry Check",
-                                    String.Format("{0}\\{1}\r\n  Current Value = {2}, Expected Value = {3}", testCase.RegKey, testCase.RegName, result, testCase.ExpectedResult), testCase.FailComment));
-                                totalResult = false;
-                            }
+                            failList.Add(new FailItem("Registry Check",
+                                String.Format("{0}\\{1}\r\n  Current Value = {2}, Expected Value = {3}", testCase.RegKey, testCase.RegName, result, testCase.ExpectedResult), testCase.FailComment));
+                            totalResult = false;
                         }
                     }
                 }
